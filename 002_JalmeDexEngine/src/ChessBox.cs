@@ -34,22 +34,6 @@ public class ColRushAttackModeWordConfig
 }
 
 [System.Serializable]
-public class ColRushAttackModeDirectionConfig
-{
-    [Header("左侧基准X（左下角）")]
-    public float a1;
-    [Header("左侧基准Y（左下角）")]
-    public float b1;
-    [Header("下侧基准X（左下角）")]
-    public float a3;
-    [Header("下侧基准Y（左下角）")]
-    public float b3;
-
-    [Header("是否显示路线")]
-    public bool debugDrawLine;
-}
-
-[System.Serializable]
 public class CampSetting
 {
     [Header("棋子最小縮放")]

@@ -78,7 +78,9 @@ namespace JalmeDex
 
         override public IEnumerator load()
         {
-            yield break;
+            ResourceRequest req = Resources.LoadAsync(path);
+            yield return req;
+            asset_ = req.asset;
         }
     }
 

@@ -25,5 +25,25 @@ public class GameMain : MonoBehaviour
         TSingleton<SystemManager>.Instance.Launch();
         yield return TCoreSystem<XLuaManager>.Instance.LoadLua();
     }
+
+    void FixedUpdate()
+    {
+        TSingleton<SystemManager>.Instance.OnFixedUpdate();
+    }
+
+    void Update()
+    {
+        TSingleton<SystemManager>.Instance.OnUpdate();
+    }
+
+    void LateUpdate()
+    {
+        TSingleton<SystemManager>.Instance.OnLateUpdate();
+    }
+
+    void OnDestroy()
+    {
+        TSingleton<SystemManager>.Instance.OnRelease();
+    }
 }
 }
