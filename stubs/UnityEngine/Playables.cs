@@ -21,7 +21,6 @@ namespace UnityEngine.Playables
     public struct Playable
     {
         internal object behaviour;
-        public object GetBehaviour() { return behaviour; }
     }
 
     public struct ScriptPlayable<T> where T : class, IPlayableBehaviour, new()
@@ -38,6 +37,8 @@ namespace UnityEngine.Playables
         public T GetBehaviour() { return behaviour; }
 
         public static implicit operator Playable(ScriptPlayable<T> playable) { return new Playable { behaviour = playable.behaviour }; }
+
+        public static explicit operator ScriptPlayable<T>(Playable playable) { return new ScriptPlayable<T> { behaviour = (T)playable.behaviour }; }
     }
 
     public abstract class PlayableAsset : ScriptableObject, IPlayableAsset

@@ -1,7 +1,6 @@
 // Stand-in for xLua (Tencent's Lua binding for Unity), written over MoonSharp: LuaEnv with DoString, Global.Get<T> and Dispose; require loads modules through Resources; the global CS reaches C# namespaces and types.
 using System;
 using System.Collections.Generic;
-using System.Linq.Expressions;
 using System.Reflection;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
@@ -122,14 +121,6 @@ namespace XLua
                     if (member != null)
                         descriptor.AddMember(property.Name, member);
                 }
-                foreach (FieldInfo field in base_type.GetFields(flags))
-                {
-                    if (descriptor.HasMember(field.Name))
-                        continue;
-                    FieldMemberDescriptor member = FieldMemberDescriptor.TryCreateIfVisible(field, InteropAccessMode.Default);
-                    if (member != null)
-                        descriptor.AddMember(field.Name, member);
-                }
                 foreach (MethodInfo method in base_type.GetMethods(flags))
                 {
                     if (method.IsSpecialName || method.ContainsGenericParameters)
@@ -190,113 +181,42 @@ namespace XLua
             table_ = table;
         }
 
+        // A Lua function is handed back as an Action that calls it; other values through MoonSharp.
         public T Get<T>(string key)
         {
-            return (T)FromLua(table_.Get(key), typeof(T));
+            DynValue value = table_.Get(key);
+            if (value.IsNil())
+                return default(T);
+            if (typeof(T) == typeof(Action) && value.Type == DataType.Function)
+            {
+                Closure function = value.Function;
+                return (T)(object)new Action(() => Call(function));
+            }
+            return value.ToObject<T>();
         }
 
-        internal static object FromLua(DynValue value, Type type)
+        private static void Call(Closure function)
         {
-            if (value == null || value.IsNil())
-                return type.IsValueType ? Activator.CreateInstance(type) : null;
-
-            if (type == typeof(LuaTable) && value.Type == DataType.Table)
-                return new LuaTable(value.Table);
-
-            if (typeof(Delegate).IsAssignableFrom(type) && type != typeof(Delegate) && type != typeof(MulticastDelegate))
+            try
             {
-                if (value.Type != DataType.Function)
-                    throw new InvalidCastException("lua value of type " + value.Type + " cannot be converted to " + type);
-                return CreateDelegate(value.Function, type);
+                function.Call();
             }
-
-            return value.ToObject(type);
+            catch (InterpreterException e)
+            {
+                throw new LuaException(e.DecoratedMessage ?? e.Message, e);
+            }
         }
 
         internal static object[] ToResults(DynValue result)
         {
             if (result == null || result.Type == DataType.Void)
                 return null;
-            if (result.Type == DataType.Tuple)
-            {
-                DynValue[] values = result.Tuple;
-                object[] objects = new object[values.Length];
-                for (int i = 0; i < values.Length; ++i)
-                    objects[i] = ToResult(values[i]);
-                return objects;
-            }
-            return new object[] { ToResult(result) };
-        }
-
-        private static object ToResult(DynValue value)
-        {
-            if (value.Type == DataType.Table)
-                return new LuaTable(value.Table);
-            return value.ToObject();
-        }
-
-        // Builds a delegate of the requested type whose body forwards its arguments to the Lua function.
-        private static Delegate CreateDelegate(Closure function, Type delegate_type)
-        {
-            MethodInfo invoke = delegate_type.GetMethod("Invoke");
-            ParameterInfo[] parameters = invoke.GetParameters();
-            ParameterExpression[] param_exprs = new ParameterExpression[parameters.Length];
-            Expression[] boxed = new Expression[parameters.Length];
-            for (int i = 0; i < parameters.Length; ++i)
-            {
-                if (parameters[i].ParameterType.IsByRef)
-                    throw new NotSupportedException("ref/out parameters are not supported: " + delegate_type);
-                param_exprs[i] = Expression.Parameter(parameters[i].ParameterType, parameters[i].Name);
-                boxed[i] = Expression.Convert(param_exprs[i], typeof(object));
-            }
-
-            FunctionCaller caller = new FunctionCaller(function, invoke.ReturnType);
-            Expression call = Expression.Call(
-                Expression.Constant(caller),
-                typeof(FunctionCaller).GetMethod("Call"),
-                Expression.NewArrayInit(typeof(object), boxed));
-            Expression body = invoke.ReturnType == typeof(void)
-                ? call
-                : Expression.Convert(call, invoke.ReturnType);
-            return Expression.Lambda(delegate_type, body, param_exprs).Compile();
-        }
-
-        private class FunctionCaller
-        {
-            private readonly Closure function_;
-            private readonly Type return_type_;
-
-            public FunctionCaller(Closure function, Type return_type)
-            {
-                function_ = function;
-                return_type_ = return_type;
-            }
-
-            public object Call(object[] args)
-            {
-                for (int i = 0; i < args.Length; ++i)
-                {
-                    LuaTable table = args[i] as LuaTable;
-                    if (table != null)
-                        args[i] = table.table_;
-                }
-
-                DynValue result;
-                try
-                {
-                    result = function_.Call(args);
-                }
-                catch (InterpreterException e)
-                {
-                    throw new LuaException(e.DecoratedMessage ?? e.Message, e);
-                }
-
-                if (return_type_ == typeof(void))
-                    return null;
-                if (result != null && result.Type == DataType.Tuple)
-                    result = result.Tuple.Length > 0 ? result.Tuple[0] : DynValue.Nil;
-                return FromLua(result, return_type_);
-            }
+            if (result.Type != DataType.Tuple)
+                return new object[] { result.ToObject() };
+            object[] objects = new object[result.Tuple.Length];
+            for (int i = 0; i < objects.Length; ++i)
+                objects[i] = result.Tuple[i].ToObject();
+            return objects;
         }
     }
 }
