@@ -49,14 +49,9 @@ namespace Spine
             return tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
         }
 
-        // A looping entry wraps its time; a finished one stays complete.
         public void Update(float delta)
         {
-            foreach (TrackEntry entry in tracks.Values)
-            {
-                entry.TrackTime += delta;
-                if (entry.Loop && entry.Animation.Duration > 0f && entry.TrackTime >= entry.Animation.Duration) entry.TrackTime %= entry.Animation.Duration;
-            }
+            foreach (TrackEntry entry in tracks.Values) entry.TrackTime += delta;
         }
     }
 

@@ -99,6 +99,7 @@ public class GameTests
         Assert.False(ChessBox.instance.pause);
         EngineHost.Step();
         Assert.Equal("<color=#f7ebd1>5</color>", Game.Child("skill1", "coldDownTimeText").GetComponent<TextMeshProUGUI>().text);
+        Assert.InRange(Game.Child("skill1", "coldDownMask").GetComponent<Image>().fillAmount, 0.9f, 1f);
         Assert.False(GameObject.Find("skill1").GetComponent<ActionListener>().isActive);
         Assert.Empty(Game.Errors);
     }
