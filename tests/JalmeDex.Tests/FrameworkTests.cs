@@ -32,6 +32,10 @@ public class FrameworkTests
             Assert.Equal(new[] { typeof(JalmeDexEngine.SceneManager), typeof(XLuaManager) }, initialised.ConvertAll(s => s.GetType()));
             Assert.Contains(Game.Field<List<IUpdateable>>(manager, "updateable_list_"), s => s is EventMgr);
             Assert.Empty(Game.Errors);
+            var ticks = new Ticks();
+            manager.RegisterSystem(ticks);
+            EngineHost.Step();
+            Assert.Equal(new[] { "fixed", "update", "late" }, ticks.calls);
             EngineHost.Quit();
             Assert.Equal(SystemState.Shutdown, manager.system_state_);
         }
@@ -39,6 +43,15 @@ public class FrameworkTests
         {
             EventMgr.rm_listener(JalmeDexEvent.EID.BeforeChangeScene, listener);
         }
+    }
+
+    class Ticks : ICoreSystem, IFixedUpdateable, IUpdateable, ILateUpdateable
+    {
+        public List<string> calls = new List<string>();
+        public int GetExecuteOrder(ESystemInterfaceType type) { return 0; }
+        public void FixedUpdate() { calls.Add("fixed"); }
+        public void Update() { calls.Add("update"); }
+        public void LateUpdate() { calls.Add("late"); }
     }
 
     [Fact]
