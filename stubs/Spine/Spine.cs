@@ -63,8 +63,6 @@ namespace Spine
 
         public string Name { get; private set; }
 
-        public void SetAttachment(string name, object attachment) { attachments[name] = attachment; }
-
         public void AddAttachments(Skin other)
         {
             if (other == null) return;

@@ -30,7 +30,6 @@ namespace UnityEngine
         static readonly List<KeyCode> nextKeys = new List<KeyCode>();
         static readonly List<GameObject> clicksUp = new List<GameObject>();
 
-        public static int frameCount { get; private set; }
         public static Scene ActiveScene { get { return activeScene; } }
 
         public static float deltaTime
@@ -68,7 +67,6 @@ namespace UnityEngine
             activeScene = new Scene(-1, "");
             pendingScene = -1;
             pendingOperation = null;
-            frameCount = 0;
             Time.now = 0f;
             Time.delta = 1f / 60f;
             Shader.globals.Clear();
@@ -135,7 +133,6 @@ namespace UnityEngine
 
         public static void Step()
         {
-            ++frameCount;
             Time.now += Time.delta;
             keysDown.Clear();
             foreach (KeyCode k in nextKeys) keysDown.Add(k);

@@ -17,14 +17,10 @@ namespace UnityEngine
         }
 
         [SerializeField] float m_OrthographicSize = 5f;
-        [SerializeField] bool m_Orthographic = true;
         [SerializeField] float m_NearClipPlane = 0.3f;
-        [SerializeField] float m_FarClipPlane = 1000f;
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-        public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public static Camera main
@@ -90,12 +86,11 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Rect rect { get; private set; }
-        public Texture2D texture { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit };
         }
     }
 
@@ -104,7 +99,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 
         public static void SetGlobalInt(string name, int value) { globals[name] = value; }
-        public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
         public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
         public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
         public static int GetGlobalInt(string name) { return globals.TryGetValue(name, out object v) && v is int i ? i : 0; }
@@ -192,14 +186,10 @@ namespace UnityEngine
 
     public sealed class LineRenderer : Renderer
     {
-        Vector3[] points = new Vector3[0];
-
         public float startWidth { get; set; }
         public float endWidth { get; set; }
-        public int positionCount { get { return points.Length; } }
 
-        public void SetPositions(Vector3[] positions) { points = (Vector3[])positions.Clone(); }
-        public Vector3 GetPosition(int index) { return points[index]; }
+        public void SetPositions(Vector3[] positions) { }
     }
 
     public enum LightType

@@ -18,9 +18,7 @@ namespace UnityEngine
 
         public static float time { get { return now; } }
         public static float deltaTime { get { return delta; } }
-        public static float fixedDeltaTime { get { return delta; } }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-        public static int frameCount { get { return EngineHost.frameCount; } }
     }
 
     public static class Screen
@@ -35,10 +33,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Space = 32,
         A = 97,
         R = 114,
-        Escape = 27,
     }
 
     public static class Input

@@ -60,7 +60,7 @@ namespace UnityEngine.UI
                 Vector2 a = RectTransformUtility.WorldToScreenPoint(cam, new Vector3(r.xMin, r.yMin, rt.position.z));
                 Vector2 b = RectTransformUtility.WorldToScreenPoint(cam, new Vector3(r.xMax, r.yMax, rt.position.z));
                 Rect screen = Rect.MinMaxRect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y));
-                if (screen.Contains(eventData.position)) resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, module = this });
+                if (screen.Contains(eventData.position)) resultAppendList.Add(new RaycastResult { gameObject = g.gameObject });
             }
         }
     }
@@ -68,11 +68,9 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public class UIBehaviour : MonoBehaviour { }
+    public sealed class EventSystem : MonoBehaviour { }
 
-    public sealed class EventSystem : UIBehaviour { }
-
-    public abstract class BaseRaycaster : UIBehaviour
+    public abstract class BaseRaycaster : MonoBehaviour
     {
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
     }
@@ -80,17 +78,11 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public BaseRaycaster module;
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
 
         public Vector2 position { get; set; }
     }
