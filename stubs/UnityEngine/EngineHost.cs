@@ -188,19 +188,6 @@ namespace UnityEngine
             c.owner = go;
             c.isAsset = go.isAsset;
             go.components.Add(c);
-            if (c is Transform t && go.transform != null)
-            {
-                Transform old = go.transform;
-                t.localPosition = old.localPosition;
-                t.localRotation = old.localRotation;
-                t.localScale = old.localScale;
-                t.parentTransform = old.parentTransform;
-                t.children = old.children;
-                if (t.parentTransform != null) t.parentTransform.children[t.parentTransform.children.IndexOf(old)] = t;
-                foreach (Transform child in t.children) child.parentTransform = t;
-                go.components.Remove(old);
-                go.ReplaceTransform(t);
-            }
             if (c is MonoBehaviour mb && !go.isAsset) behaviours.Add(mb);
             return c;
         }

@@ -94,8 +94,6 @@ namespace UnityEngine
             }
         }
 
-        internal void ReplaceTransform(Transform t) { ownTransform = t; }
-
         public void SetActive(bool value)
         {
             if (active == value) return;

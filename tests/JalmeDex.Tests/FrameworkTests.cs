@@ -224,7 +224,6 @@ public class FrameworkTests
     {
         Recorder.calls.Clear();
         Game.Errors.Clear();
-        RuntimeHelpers();
         var manager = new SystemManager();
         manager.RegisterSystem(new Late());
         manager.RegisterSystem(new Early());
@@ -241,11 +240,6 @@ public class FrameworkTests
         Assert.Equal(2, Game.Errors.Count);
         Assert.Contains("early init failed", Game.Errors[0]);
         Assert.Contains("early update failed", Game.Errors[1]);
-    }
-
-    static void RuntimeHelpers()
-    {
-        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Game).TypeHandle);
     }
 
     [Fact]
