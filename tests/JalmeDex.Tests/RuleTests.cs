@@ -243,7 +243,8 @@ public class BoardRuleTests
     public void RushModeFlipsToPushWhenTheUpCampFallsAndTheCameraFollowsOnlyInRush()
     {
         Game.Start(2, "chessLogicType=RushAttack", "upCampSetting.0.word=关羽", "upCampSetting.1.word=张飞");
-        EngineHost.Run(2.1f);
+        // Checked as soon as the board starts, before the random first attacks can wipe the up camp.
+        for (int i = 0; i < 600 && (ChessBox.instance == null || !Game.Field<bool>(ChessBox.instance, "initilizationFinished")); ++i) EngineHost.Step();
         var logic = (RushAttackChessBoxLogic)ChessBox.instance.logic;
         Assert.True(Game.Field<bool>(logic, "rushMode"));
         float downY = logic.downCamp.GetTeamOffset().y;
