@@ -127,9 +127,9 @@ public class ChessDead : ChessActionBase
         angle2 *= 36;
         angle3 *= 36;
 
-        offset1 = new Vector3((float)random.NextDouble() * random.Next(rotateOffsetBais), (float)random.NextDouble() * random.Next(rotateOffsetBais), (float)random.NextDouble() * random.Next(rotateOffsetBais));
-        offset2 = new Vector3((float)random.NextDouble() * random.Next(rotateOffsetBais), (float)random.NextDouble() * random.Next(rotateOffsetBais), (float)random.NextDouble() * random.Next(rotateOffsetBais));
-        offset3 = new Vector3((float)random.NextDouble() * random.Next(rotateOffsetBais), (float)random.NextDouble() * random.Next(rotateOffsetBais), (float)random.NextDouble() * random.Next(rotateOffsetBais));
+        offset1 = new Vector3((float)random.NextDouble() * rotateOffsetBais, (float)random.NextDouble() * rotateOffsetBais, (float)random.NextDouble() * rotateOffsetBais);
+        offset2 = new Vector3((float)random.NextDouble() * rotateOffsetBais, (float)random.NextDouble() * rotateOffsetBais, (float)random.NextDouble() * rotateOffsetBais);
+        offset3 = new Vector3((float)random.NextDouble() * rotateOffsetBais, (float)random.NextDouble() * rotateOffsetBais, (float)random.NextDouble() * rotateOffsetBais);
 
         offset1 -= Vector3.one * rotateOffsetBais * 0.5f;
         offset2 -= Vector3.one * rotateOffsetBais * 0.5f;
@@ -163,7 +163,8 @@ public class ChessDeadWithScreenShake : ChessDead
         bool isKnockOffDirRight = true,
         Vector3 rightDir = default,
         DeadActionWithScreenShakeConfig deadActionConfig = null
-        ) : base(transform,deadActionFinishCallback, campEnum,isKnockOffDirRight,rightDir,deadActionConfig) {
+        ) : base(transform,deadActionFinishCallback, campEnum,isKnockOffDirRight,rightDir,deadActionConfig ?? ChessBox.instance.deadActionConfigWithScreenShake) {
+        deadActionConfig = (DeadActionWithScreenShakeConfig)this.deadActionConfig;
         stage1 = actionContinueTime;
         stage2 = stage1 + deadActionConfig.deadActionTimeScale * deadActionConfig.stayTime;
         actionContinueTime = stage2 + deadActionConfig.deadActionTimeScale * deadActionConfig.fadeOutTime;

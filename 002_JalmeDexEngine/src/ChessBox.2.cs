@@ -530,7 +530,7 @@ public class ChessBox : MonoBehaviour
         {
             case ChessLogicBase.Camp.Up:
                 downCampHealth -= damage;
-                if (downCampHealth <= 0)
+                if (downCampHealth <= 0 && !isGameOver)
                 {
                     StartCoroutine(GameOver(false));
                 }
@@ -543,7 +543,7 @@ public class ChessBox : MonoBehaviour
             case ChessLogicBase.Camp.Down:
                 upCampHealth -= damage;
 
-                if (upCampHealth <= 0)
+                if (upCampHealth <= 0 && !isGameOver)
                 {
                     StartCoroutine(GameOver(true));
                 }

@@ -39,6 +39,7 @@ public class ColFormation
         var chess = (ColRushAttackChessLogic)chessLogic;
         // 将chess进行对齐
         chess.entity.transform.position = rutine.GetPositionAt(colTailY);
+        AppendChessHeightToColTailY(chess);
         // 通过扰动器对加入时的chess施加扰动
         ApplyRandomOffsetToChess(chess);
         chess.entity.SetRenderOrder(ChessBox.instance.GenDefaultSortOrder());

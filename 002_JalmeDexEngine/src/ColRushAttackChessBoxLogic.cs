@@ -126,7 +126,7 @@ public class TeamColsFormation
         {
             return 0f;
         }
-        for (int i = 0; i < setting.colRushAttackModeWord[colNum].wordRules.Count; i++)
+        for (int i = 0; null != setting.colRushAttackModeWord[colNum].wordRules && i < setting.colRushAttackModeWord[colNum].wordRules.Count; i++)
         {
             ColRushAttackModeWordRuleConfig ruleConfig = setting.colRushAttackModeWord[colNum].wordRules[i];
             if (ruleConfig.word == word)
@@ -176,7 +176,7 @@ public class TeamColsFormation
                 {
                     return 1;
                 }
-                return -1;
+                return a.Value < b.Value ? -1 : 0;
             });
 
             foreach (KeyValuePair<string, float> vp in valuePair)

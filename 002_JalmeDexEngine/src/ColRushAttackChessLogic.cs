@@ -10,7 +10,7 @@ public class ColRushAttackChessLogic : ChessLogicBase
 
     public static ColRushAttackModeWordRuleConfig GetWordRuleConfig(ColRushAttackModeWordConfig setting, string word)
     {
-        for (int i = 0; i < setting.wordRules.Count; i++)
+        for (int i = 0; null != setting.wordRules && i < setting.wordRules.Count; i++)
         {
             if (word == setting.wordRules[i].word)
             {

@@ -73,6 +73,11 @@ public class LoadingPanel : MonoBehaviour
             Transform transform = this.transform.Find(childName);
             transform.localPosition -= new Vector3(width * 0.5f, 0.0f, 0.0f);
         }
+        for (int i = 0; i < maxLoadingDotCount; i++)
+        {
+            Transform transform = this.transform.Find(loadingDotName + i);
+            transform.localPosition -= new Vector3(width * 0.5f, 0.0f, 0.0f);
+        }
     }
 
 }

@@ -7,6 +7,7 @@ public class SimpleParser
     class CNode
     {
         public int c;
+        public bool isEnd;
         public List<CNode> children;
         public CNode(int character)
         {
@@ -22,6 +23,7 @@ public class SimpleParser
             return;
         if (idx >= word.Length)
         {
+            node.isEnd = true;
             return;
         }
         int c = word[idx];
@@ -94,7 +96,7 @@ public class SimpleParser
             }
             if (find == false || idx >= word.Length)
             {
-                if (node.children.Count == 0)
+                if (node.children.Count == 0 || node.isEnd)
                 {
                     canAddNow = true;
                 }

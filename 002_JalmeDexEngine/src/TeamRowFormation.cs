@@ -308,6 +308,7 @@ public class TeamRowFormation
     {
         if (rowIdx < 0 || rowIdx >= team.Length) { return; }
 
+        int startWordIdx = wordIdx;
         wordIdx = ChessBox.instance.layout.InitSingleChessEntityRow(setting, team, wordList, 
                                                                     campEnum, createChessLogic, colCount, wordIdx, rowIdx);
 
@@ -315,8 +316,8 @@ public class TeamRowFormation
         if (wordIdx == -1)
         {
             wordIdx = 0;
-            // 归零后，从头开始遍历
-            ReInitRow(rowIdx);
+            // 归零后，从头开始遍历；从头开始也失败时不再重建
+            if (startWordIdx != 0) { ReInitRow(rowIdx); }
             return;
         }
 
@@ -403,9 +404,9 @@ public class TeamRowFormation
         });
     }
     /// <summary>
-    /// Uses team.Length × 16 for the word-length term. The row term uses (rowIdx + firstRowIdx) mod
-    /// rowCount: rowIdx 2, firstRowIdx 4, rowCount 3 gives rowPerm[0]. Column i indexes the column
-    /// order, so the row can't be longer than colCount.
+    /// Uses team.Length × 8 for the word-length term, as Init does. The row term uses
+    /// (rowIdx + firstRowIdx) mod rowCount: rowIdx 2, firstRowIdx 4, rowCount 3 gives rowPerm[0].
+    /// Column i indexes the column order, so the row can't be longer than colCount.
     /// </summary>
     private void InitSingleChessEntityRowHeightLevel(int rowIdx)
     {
@@ -413,7 +414,7 @@ public class TeamRowFormation
 
         for (int i = 0;i < team[rowIdx].Count; ++i)
         {
-            team[rowIdx][i].entity.SetRenderOrder(team[rowIdx][i].word.Length * this.team.Length * 16   +       // 长字符的先渲染
+            team[rowIdx][i].entity.SetRenderOrder(team[rowIdx][i].word.Length * this.team.Length * 8    +       // 长字符的先渲染
                                                   randomRowLevelParttemPermutation[curRowIdx]       * 8   +       // 远的再渲染
                                                   randomGridLevelParttemPermutation[i]);                       // 列数高的先渲染
         }

@@ -135,7 +135,7 @@ public class FrameworkTests
         Func<bool> drop = () => { calls.Add("drop"); return true; };
         Action late = () => calls.Add("late");
         Action adder = null;
-        adder = () => { calls.Add("adder"); data.subscribe(late); data.unsubscribe(adder); };
+        adder = () => { calls.Add("adder"); data.subscribe(late).once(); data.unsubscribe(adder); };
         data.subscribe(keep).once();
         data.subscribe(drop).once();
         data.subscribe(adder);
@@ -148,7 +148,19 @@ public class FrameworkTests
         data.invoker = (d, args) => { calls.Add("invoker"); return null; };
         calls.Clear();
         data.trigger();
-        Assert.Equal(new[] { "invoker", "invoker" }, calls);
+        Assert.Equal(new[] { "invoker" }, calls);
+
+        // A listener that dispatches the same event again: changes wait for the outer dispatch.
+        var nested = new EventData();
+        Action inner = () => calls.Add("inner");
+        int depth = 0;
+        Action outer = () => { if (++depth == 1) nested.trigger(); };
+        nested.subscribe(outer);
+        nested.subscribe(inner).once();
+        calls.Clear();
+        nested.trigger();
+        nested.trigger();
+        Assert.Equal(new[] { "inner", "inner" }, calls);
     }
 
     [Fact]
@@ -251,7 +263,15 @@ public class FrameworkTests
         Assert.False(MathUtils.CalculateCross(new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1), out cross));
         Assert.Equal(5f, MathUtils.dist_2d(new Vector3(0, 9, 0), new Vector3(3, 0, 4)));
         Assert.Equal(10f, MathUtils.ClampAngleAxis(370f, 0, 360));
+        Assert.Equal(330f, MathUtils.ClampAngleAxis(-30f, 0, 360));
         Assert.Equal("900150983CD24FB0D6963F7D28E17F72", HashUtils.bytes_md5(System.Text.Encoding.ASCII.GetBytes("abc")));
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+        File.WriteAllText(file, "abc");
+        using (File.OpenRead(file))
+        {
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", HashUtils.file_md5_sum(file));
+        }
+        File.Delete(file);
         Assert.Equal("1.500 kb", Utils.get_filesize_string(1536));
         Assert.Equal("2.000 mb", Utils.get_filesize_string(2 * 1024 * 1024));
 

@@ -37,6 +37,7 @@ public class GameTests
             if (loading.activeSelf) dots.Add(active);
         }
         Assert.Equal(3, dots.Count);
+        Assert.Equal(20f, loading.transform.Find("loading_dot0").localPosition.x - loading.transform.Find("loading_thirdCharacter").localPosition.x, 3);
         EngineHost.Run(0.5f);
         Assert.Null(GameObject.Find("Background"));
         Assert.False(loading.activeSelf);

@@ -13,6 +13,8 @@ public class RuleTests
         List<string> words = new SimpleParser().parserWords("关羽张三天选之子太史", rules);
         Assert.Equal(new[] { "关羽", "张", "三", "天选之子", "太", "史" }, words);
         Assert.Null(new SimpleParser().parserWords("", rules));
+        rules.Add("天选");
+        Assert.Equal(new[] { "天选", "关羽" }, new SimpleParser().parserWords("天选关羽", rules));
     }
 }
 
@@ -98,6 +100,16 @@ public class BoardRuleTests
         Assert.True(rows[0][0].entity.IsDoingAction(ChessEntity.ChessActionEnum.move));
         Assert.True(team.IsAlive());
         Assert.False(team.IsRowAlive(5));
+
+        // No word fits a row of two: a rebuild finds nothing and gives up.
+        CampSetting tooLong = box.upCampSetting[1];
+        tooLong.word = "太史慈";
+        tooLong.rowCount = 2;
+        tooLong.colCount = 2;
+        var empty = new TeamRowFormation();
+        empty.Init(Create, ChessLogicBase.Camp.Up, tooLong, 0, Vector3.zero);
+        empty.ReInitRow(1);
+        Assert.False(empty.IsAlive());
     }
 
     [Fact]
@@ -135,6 +147,14 @@ public class BoardRuleTests
         Assert.Equal(new[] { 0, 1, 0, 1 }, team.colList.ConvertAll(c => c.chessComingInList.Count));
         team.AddChessToQueue(0.5f);
         Assert.Equal(new[] { 1, 1, 1, 1 }, team.colList.ConvertAll(c => c.chessComingInList.Count));
+        Assert.True(team.colList.TrueForAll(c => c.colTailY < c.colTailYBound));
+
+        // Columns set up in code, without word rules.
+        foreach (ColRushAttackModeWordConfig column in ChessBox.instance.downCampSetting[0].colRushAttackModeWord) column.wordRules = null;
+        var bare = new TeamColsFormation();
+        bare.Init(ChessLogicBase.Camp.Down, ChessBox.instance.downCampSetting[0], logic.CreateChessLogic);
+        bare.AddChessToQueue(0f);
+        Assert.Equal(new[] { 0, 1, 0, 1 }, bare.colList.ConvertAll(c => c.chessComingInList.Count));
         Assert.Empty(Game.Errors);
     }
 
@@ -202,6 +222,7 @@ public class BoardRuleTests
         for (int i = 0; i < 61; ++i) if (!die.IsEnd()) die.Update(piece.transform, 1f / 60f);
         Assert.Equal(1, dead);
         Assert.True(piece.transform.localScale.x > 2.4f);
+        Assert.False(new ChessDeadWithScreenShake(piece.transform, () => ++dead, ChessLogicBase.Camp.Up).IsEnd());
     }
 
     [Fact]

@@ -74,6 +74,7 @@ namespace JalmeDexEngine
                 head_ = head_ + 1;
                 recies[i] = caches_[pos];
                 caches_[pos] = null;
+                parent_?.on_get(recies[i]);
             }
             return recies;
         }
@@ -121,6 +122,7 @@ namespace JalmeDexEngine
                 }
                 this.tail_ = this.tail_ - 1;
             }
+            parent_?.on_get(_val);
             return true;
         }
     }

@@ -53,8 +53,11 @@ namespace JalmeDexEngine
         {
             if (running)
             {
-                adds.Add(call, alloc_args());
-                return null;
+                if (false == adds.ContainsKey(call))
+                {
+                    adds[call] = alloc_args();
+                }
+                return adds[call];
             }
             else
             {
@@ -102,22 +105,32 @@ namespace JalmeDexEngine
 
         public void trigger(params Object[] args)
         {
+            Boolean was_running = this.running;
             this.running = true;
-            foreach (KeyValuePair<Delegate, EventCfg> _val in this.dict)
+            try
             {
-                Object ret = this.invoke(_val.Key, args);
-                //处理监听执行一次后，移除该监听
-                if (_val.Value.isOnce)
+                foreach (KeyValuePair<Delegate, EventCfg> _val in this.dict)
                 {
-                    if (null == ret)
-                        this.dels.Add(_val.Key);
-                    else if (ret is Boolean && (Boolean)ret)
-                        this.dels.Add(_val.Key);
-                    else if (ret is Int32 && (int)ret == 0)
-                        this.dels.Add(_val.Key);
+                    Object ret = this.invoke(_val.Key, args);
+                    //处理监听执行一次后，移除该监听
+                    if (_val.Value.isOnce)
+                    {
+                        if (null == ret)
+                            this.dels.Add(_val.Key);
+                        else if (ret is Boolean && (Boolean)ret)
+                            this.dels.Add(_val.Key);
+                        else if (ret is Int32 && (int)ret == 0)
+                            this.dels.Add(_val.Key);
+                    }
                 }
             }
-            this.running = false;
+            finally
+            {
+                this.running = was_running;
+            }
+            //嵌套触发时，由最外层的触发处理增删
+            if (was_running)
+                return;
             if (this.dels.Count > 0)
             {
                 for (int i = 0; i < this.dels.Count; ++i)

@@ -6,7 +6,7 @@ namespace JalmeDexEngine {
 
     public static class HashUtils {
         public static string file_md5_sum(string path) {
-            using (FileStream fs = File.Open(path, FileMode.Open)) {
+            using (FileStream fs = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
                 using (MD5 md5 = MD5.Create()) {
                     return bytes_hash(md5.ComputeHash(fs));
                 }

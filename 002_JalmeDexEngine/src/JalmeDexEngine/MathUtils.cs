@@ -42,10 +42,10 @@ namespace JalmeDexEngine
         public static float ClampAngleAxis(float angle, float min, float max)
         {
             // if angle is out of bounds, wrap it back
-            if (angle < -360f)
+            if (angle < min)
                 angle += 360f;
 
-            if (angle > 360f)
+            if (angle > max)
                 angle -= 360f;
 
             return Mathf.Clamp(angle, min, max);
