@@ -341,7 +341,7 @@ namespace UnityEngine
 
     }
 
-    // Only named by a using alias in ChessBox.2.cs.
+    // Only named by a using alias in ChessBox.cs.
     public static class Random
     {
     }
