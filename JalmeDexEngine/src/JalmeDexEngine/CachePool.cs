@@ -50,12 +50,12 @@ namespace JalmeDexEngine
             {
                 System.Int32 pos = head_ % max_size;
                 head_ = head_ + 1;
-                T __ptr = caches_[pos];
+                T ptr = caches_[pos];
                 caches_[pos] = null;
-                if (null != __ptr)
+                if (null != ptr)
                 {
-                    parent_?.on_get(__ptr);
-                    return __ptr;
+                    parent_?.on_get(ptr);
+                    return ptr;
                 }
             }
             return null;
@@ -67,16 +67,16 @@ namespace JalmeDexEngine
                 num = this.size;
             else
                 num = this.size > num ? num : this.size;
-            T[] recies = new T[num];
+            T[] removed = new T[num];
             for (System.Int32 i = 0; i < num; ++i)
             {
                 System.Int32 pos = head_ % this.max_size;
                 head_ = head_ + 1;
-                recies[i] = caches_[pos];
+                removed[i] = caches_[pos];
                 caches_[pos] = null;
-                parent_?.on_get(recies[i]);
+                parent_?.on_get(removed[i]);
             }
-            return recies;
+            return removed;
         }
 
         public bool can_delete()
@@ -89,13 +89,13 @@ namespace JalmeDexEngine
         }
         public bool remove(T _val)
         {
-            System.Int32 lvl_size = size;
-            if (0 == lvl_size)
+            System.Int32 cur_size = size;
+            if (0 == cur_size)
                 return false;
             System.Int32 target_pos = 0;
-            System.Int32 arr_end = 0;
+            System.Int32 next_pos = 0;
             System.Int32 i = 0;
-            for (; i < lvl_size; ++i)
+            for (; i < cur_size; ++i)
             {
                 target_pos = (this.head_ + i) % this.max_size;
                 if (this.caches_[target_pos] == _val)
@@ -105,7 +105,7 @@ namespace JalmeDexEngine
                 }
             }
 
-            if (i >= lvl_size)
+            if (i >= cur_size)
                 return false;
             if (i == 0)
             {
@@ -113,11 +113,11 @@ namespace JalmeDexEngine
             }
             else
             {
-                while (i < lvl_size)
+                while (i < cur_size)
                 {
                     target_pos = (this.head_ + i) % max_size;
-                    arr_end = (target_pos + 1) % max_size;
-                    this.caches_[target_pos] = this.caches_[arr_end];
+                    next_pos = (target_pos + 1) % max_size;
+                    this.caches_[target_pos] = this.caches_[next_pos];
                     ++i;
                 }
                 this.tail_ = this.tail_ - 1;
@@ -220,8 +220,8 @@ namespace JalmeDexEngine
         {
             if (null == _val)
                 return false;
-            SubPool cp = this[key];
-            return cp.release(_val);
+            SubPool sub_pool = this[key];
+            return sub_pool.release(_val);
         }
     }
 }

@@ -22,10 +22,10 @@ namespace JalmeDexEngine
         private static CachePool<EventCfg> pool_ = new CachePool<EventCfg>(null, 10);
         internal static EventCfg alloc_args()
         {
-            EventCfg o = pool_.get();
-            if (null == o)
+            EventCfg cfg = pool_.get();
+            if (null == cfg)
                 return new EventCfg();
-            return o;
+            return cfg;
         }
         internal static void free_args(EventCfg cfg)
         {
@@ -84,21 +84,20 @@ namespace JalmeDexEngine
             }
         }
 
-        private Object invoke(Delegate e, params Object[] args)
+        private Object invoke(Delegate listener, params Object[] args)
         {
-            Delegate d = e;
-            if (null == d)
+            if (null == listener)
             {
                 JalmeDex.JalmeDexLog.err_format("T = {0}, Delegate = null, args = {1}", this.dict.Keys.GetType(), args);
                 return null;
             }
             if (null != invoker)
             {
-                return invoker(d, args);
+                return invoker(listener, args);
             }
             else
             {
-                return d.DynamicInvoke(args);
+                return listener.DynamicInvoke(args);
             }
 
         }

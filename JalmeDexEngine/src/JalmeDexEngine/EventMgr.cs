@@ -21,10 +21,9 @@ namespace JalmeDexEngine
         public static EventCfg add_listener(JalmeDexEvent.EID eid, Type t, Delegate listener)
         {
             EventData data = null;
-            Type _t = t;
             if (false == events.TryGetValue(eid, out data))
             {
-                data = new EventData(){Type = _t};
+                data = new EventData(){Type = t};
                 events.Add(eid, data);
             }
 

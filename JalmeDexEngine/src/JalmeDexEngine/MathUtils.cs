@@ -85,10 +85,10 @@ namespace JalmeDexEngine
             )
         {
             cross = new Vector3(0, 0, 0);
-            Vector2 ss;
-            bool succeed = MathUtils.CalculateCross(new Vector2(a.x, a.z), new Vector2(b.x, b.z), new Vector2(c.x, c.z), new Vector2(d.x, d.z), out ss);
-            cross.x = ss.x;
-            cross.z = ss.y;
+            Vector2 cross_2d;
+            bool succeed = MathUtils.CalculateCross(new Vector2(a.x, a.z), new Vector2(b.x, b.z), new Vector2(c.x, c.z), new Vector2(d.x, d.z), out cross_2d);
+            cross.x = cross_2d.x;
+            cross.z = cross_2d.y;
             return succeed;
         }
 

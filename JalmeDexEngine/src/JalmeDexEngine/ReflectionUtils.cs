@@ -17,15 +17,15 @@ namespace JalmeDexEngine
             }
             public System.Object get_field_value(System.Object o, string field)
             {
-                FieldInfo fi_ = null;
-                if(false == this.field_dic_.TryGetValue(field, out fi_))
+                FieldInfo field_info = null;
+                if(false == this.field_dic_.TryGetValue(field, out field_info))
                 {
-                    fi_ = this.type_.GetField(field, k_AllFlags);
-                    this.field_dic_[field] = fi_;
+                    field_info = this.type_.GetField(field, k_AllFlags);
+                    this.field_dic_[field] = field_info;
                 }
-                if (null == fi_)
+                if (null == field_info)
                     return null;
-                return fi_.GetValue(o);
+                return field_info.GetValue(o);
             }
         }
         const BindingFlags k_AllFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;

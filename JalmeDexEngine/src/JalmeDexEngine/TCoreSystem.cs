@@ -20,22 +20,22 @@ namespace JalmeDexEngine
 
 		private void InitExecuteOrder()
 		{
-			string s = TCoreSystem<T>._instance.GetType().Name;
+			string type_name = TCoreSystem<T>._instance.GetType().Name;
 
 			EInitializableOrder initializable_order;
-			SetExecuteOrder(ESystemInterfaceType.Initializable, Enum.TryParse(s, out initializable_order) ? (int)initializable_order : 0);
+			SetExecuteOrder(ESystemInterfaceType.Initializable, Enum.TryParse(type_name, out initializable_order) ? (int)initializable_order : 0);
 
 			EResetableOrder resetable_order;
-			SetExecuteOrder(ESystemInterfaceType.Resetable, Enum.TryParse(s, out resetable_order) ? (int)resetable_order : 0);
+			SetExecuteOrder(ESystemInterfaceType.Resetable, Enum.TryParse(type_name, out resetable_order) ? (int)resetable_order : 0);
 
 			EFixedUpdateableOrder fixed_updateable_order;
-			SetExecuteOrder(ESystemInterfaceType.FixedUpdateable, Enum.TryParse(s, out fixed_updateable_order) ? (int)fixed_updateable_order : 0);
+			SetExecuteOrder(ESystemInterfaceType.FixedUpdateable, Enum.TryParse(type_name, out fixed_updateable_order) ? (int)fixed_updateable_order : 0);
 
 			EUpdateableOrder updateable_order;
-			SetExecuteOrder(ESystemInterfaceType.Updateable, Enum.TryParse(s, out updateable_order) ? (int)updateable_order : 0);
+			SetExecuteOrder(ESystemInterfaceType.Updateable, Enum.TryParse(type_name, out updateable_order) ? (int)updateable_order : 0);
 
 			ELateUpdateableOrder late_updateable_order;
-			SetExecuteOrder(ESystemInterfaceType.LateUpdateable, Enum.TryParse(s, out late_updateable_order) ? (int)late_updateable_order : 0);
+			SetExecuteOrder(ESystemInterfaceType.LateUpdateable, Enum.TryParse(type_name, out late_updateable_order) ? (int)late_updateable_order : 0);
 		}
 
 		public int GetExecuteOrder(ESystemInterfaceType _type)

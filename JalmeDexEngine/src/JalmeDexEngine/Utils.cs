@@ -42,12 +42,12 @@ namespace JalmeDexEngine
         {
             if (size >= M_SIZE)
             {
-                float count = ((float)size) / M_SIZE;
+                float count = size / M_SIZE;
                 return string.Format("{0:f3} mb", count);
             }
             else
             {
-                float count = ((float)size) / KB_SIZE;
+                float count = size / KB_SIZE;
                 return string.Format("{0:f3} kb", count);
             }
         }
