@@ -68,14 +68,14 @@ public class ChessAttack : ChessActionBase
     {
         deltaTime *= ChessBox.instance.Action_Time_Scale;
 
-        float firstStageValue, secondStageValue;
+        float firstStageValue, thirdStageValue;
 
         //EaseCurve
         float curvedTime = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.attackActionTimeCurve);
         float actualCurveDeltaTime = curvedTime - lastCurveTime;
         firstStageValue = GetTimeSection(0f, attackFirstStage, lastCurveTime, actualCurveDeltaTime);
-        float thirdStageValue = GetTimeSection(attackFirstStage, attackSecondStage, lastCurveTime, actualCurveDeltaTime);
-        secondStageValue = GetTimeSection(attackSecondStage, actionContinueTime, lastCurveTime, actualCurveDeltaTime);
+        float secondStageValue = GetTimeSection(attackFirstStage, attackSecondStage, lastCurveTime, actualCurveDeltaTime);
+        thirdStageValue = GetTimeSection(attackSecondStage, actionContinueTime, lastCurveTime, actualCurveDeltaTime);
 
         lastTime += deltaTime;
         lastCurveTime = curvedTime;
@@ -83,7 +83,7 @@ public class ChessAttack : ChessActionBase
             end = true;
 
         //跟随时间区段比例对应绕屏幕方向轴旋转相应角度
-        transform.RotateAround(transform.position - transform.forward - transform.right, Vector3.forward, firstStageValue * 100f - secondStageValue * 100f);
+        transform.RotateAround(transform.position - transform.forward - transform.right, Vector3.forward, firstStageValue * 100f - thirdStageValue * 100f);
     }
 }
 
@@ -131,13 +131,13 @@ public class ChessHurt : ChessActionBase
     public override void Update(Transform transform,float deltaTime)
     {
         deltaTime *= ChessBox.instance.Action_Time_Scale;
-        float stage1Value, stage2TValue, stage3Value;
+        float stage1Value, stage2Value, stage3Value;
 
         //EaseCurve
         float curvedTime = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.hurtActionTimeCurve);
         float actualCurveDeltaTime = curvedTime - lastCurveTime;
         stage1Value = GetTimeSection(0f, stage1, lastCurveTime, actualCurveDeltaTime);
-        stage2TValue = GetTimeSection(stage1, stage2, lastCurveTime, actualCurveDeltaTime);
+        stage2Value = GetTimeSection(stage1, stage2, lastCurveTime, actualCurveDeltaTime);
         stage3Value = GetTimeSection(stage2, actionContinueTime, lastCurveTime, actualCurveDeltaTime);
 
         lastTime += deltaTime;
@@ -145,7 +145,7 @@ public class ChessHurt : ChessActionBase
         if (lastTime > actionContinueTime)
             end = true;
         
-        float degree = stage1Value * 150f - stage2TValue * 150f + stage3Value * 150f;
+        float degree = stage1Value * 150f - stage2Value * 150f + stage3Value * 150f;
         transform.RotateAround(transform.position, rotateAxis, degree);
     }
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class ChessMove : ChessActionBase
 {
-    private float distant; //移动总距离
+    private float speed; //移动速度
     private Vector3 dir;
 
     public override bool IsEnd()
@@ -18,18 +18,17 @@ public class ChessMove : ChessActionBase
         //plus time scale
         deltaTime *= ChessBox.instance.Action_Time_Scale;
 
-        var movePercent = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.moveActionTimeCurve);
-        var deltaMovePercent = movePercent - lastCurveTime;
+        var curvedTime = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.moveActionTimeCurve);
+        var curvedDeltaTime = curvedTime - lastCurveTime;
 
-        var moveTime = GetTimeSection(0, actionContinueTime, lastCurveTime, deltaMovePercent);
         lastTime += deltaTime;
-        lastCurveTime = movePercent;
+        lastCurveTime = curvedTime;
         
         if(lastTime > actionContinueTime)
         {
             end = true;
         }
-        transform.position += dir * distant * deltaMovePercent;
+        transform.position += dir * speed * curvedDeltaTime;
     }
 
     public ChessMove(Vector3 moveDir, float moveDistant)
@@ -37,7 +36,7 @@ public class ChessMove : ChessActionBase
         lastTime = 0;
         actionContinueTime = 1 * ChessBox.instance.moveActionTimeScale;
         end = false;
-        distant = moveDistant / actionContinueTime;
+        speed = moveDistant / actionContinueTime;
         dir = moveDir;
     }
 }
@@ -172,7 +171,7 @@ public class ChessDeadWithScreenShake : ChessDead
 
     public override void Update(Transform transform, float deltaTime)
     {
-        var idleTime = GetTimeSection(0,stage1,lastTime,deltaTime);
+        var knockOffTime = GetTimeSection(0,stage1,lastTime,deltaTime);
         GetTimeSection(stage1, stage2, lastTime, deltaTime);
         GetTimeSection(stage2, actionContinueTime, lastTime, deltaTime);
         //震屏
@@ -190,19 +189,19 @@ public class ChessDeadWithScreenShake : ChessDead
                 var sfxInst = GameObject.Instantiate(ChessBox.instance.ScreenBrokenSfxPrefab);
                 sfxInst.transform.forward = Vector3.up;
                 sfxInst.AddComponent<ExplodeEffect>().InitExplode();
-                Vector3 temp = transform.position;
-                sfxInst.transform.position = new Vector3(temp.x, temp.y, -80f);
+                Vector3 position = transform.position;
+                sfxInst.transform.position = new Vector3(position.x, position.y, -80f);
             }
         }
 
         lastTime += deltaTime;
 
-        transform.position += knockOffDir * knockOffSpeed * idleTime;
-        transform.RotateAround(transform.position + offset1, transform.right, idleTime * angle1 * speed);
-        transform.RotateAround(transform.position + offset2, transform.up, idleTime * angle2 * speed);
-        transform.RotateAround(transform.position + offset3, transform.forward, idleTime * angle3 * speed);
+        transform.position += knockOffDir * knockOffSpeed * knockOffTime;
+        transform.RotateAround(transform.position + offset1, transform.right, knockOffTime * angle1 * speed);
+        transform.RotateAround(transform.position + offset2, transform.up, knockOffTime * angle2 * speed);
+        transform.RotateAround(transform.position + offset3, transform.forward, knockOffTime * angle3 * speed);
 
-        transform.localScale += Vector3.one * idleTime * deadActionConfig.deadActionScaleSpeed;
+        transform.localScale += Vector3.one * knockOffTime * deadActionConfig.deadActionScaleSpeed;
 
         var fadeOutTime = Mathf.Max(0, lastTime - stage2);
 
@@ -251,17 +250,17 @@ public class ChessRepulse : ChessActionBase
     public override void Update(Transform transform, float deltaTime)
     {
 
-        var movePercent = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.repulseActionConfig.repulseActionTimeCurve);
-        var deltaMovePercent = movePercent - lastCurveTime;
+        var curvedTime = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.repulseActionConfig.repulseActionTimeCurve);
+        var curvedDeltaTime = curvedTime - lastCurveTime;
 
         //阶段1
-        var repulseOutTime = GetTimeSection(0, stage1, lastCurveTime, deltaMovePercent);
+        var repulseOutTime = GetTimeSection(0, stage1, lastCurveTime, curvedDeltaTime);
         //阶段2
-        GetTimeSection(stage1, stage2, lastCurveTime, deltaMovePercent);
+        GetTimeSection(stage1, stage2, lastCurveTime, curvedDeltaTime);
         //阶段3
-        var repulseComeBackTime = GetTimeSection(stage2, actionContinueTime, lastCurveTime, deltaMovePercent);
+        var repulseComeBackTime = GetTimeSection(stage2, actionContinueTime, lastCurveTime, curvedDeltaTime);
         lastTime += deltaTime;
-        lastCurveTime = movePercent;
+        lastCurveTime = curvedTime;
 
         if (lastTime > actionContinueTime)
         {
@@ -292,9 +291,9 @@ public class ChessRepulse : ChessActionBase
                 break;
         }
 
-        bool result = (actualYpos.y - getFrontLine(rowIdx)) * signOfComeBackDir > 0;
+        bool canComeBack = (actualYpos.y - getFrontLine(rowIdx)) * signOfComeBackDir > 0;
         //判定是否可以回弹
-        if (result)
+        if (canComeBack)
         {
             //可以
             transform.position = actualYpos;
@@ -333,15 +332,15 @@ public class ChessRepulse : ChessActionBase
         float a = 0.5f * comeBackAccleration;
         float b = comeBackSpeed;
         float c = -stage1 * outSpeed + -0.5f * outAccleration * stage1 * stage1;
-        float deltaT = b * b - 4 * a * c;
+        float discriminant = b * b - 4 * a * c;
 
-        if (deltaT < 0)
+        if (discriminant < 0)
         {
             end = true;
-            deltaT = 0;
+            discriminant = 0;
         }
 
-        var stage3 = (Mathf.Sqrt(deltaT) - b) / (2 * a);
+        var stage3 = (Mathf.Sqrt(discriminant) - b) / (2 * a);
         actionContinueTime = stage2 + stage3;
         //繞y轴翻轉
         repulseComeBackDirX = new Vector3(-repulseDir.x, 0, 0);
@@ -403,12 +402,12 @@ public class ChessComeIn : ChessActionBase
     public override void Update(Transform transform, float deltaTime)
     {
 
-        var movePercent = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.moveActionTimeCurve);
-        var deltaMovePercent = movePercent - lastCurveTime;
+        var curvedTime = GetCurveTime(lastTime + deltaTime, actionContinueTime, ChessBox.instance.moveActionTimeCurve);
+        var curvedDeltaTime = curvedTime - lastCurveTime;
 
-        var timeStage1 = GetTimeSection(0, actionContinueTime, lastCurveTime, deltaMovePercent);
+        var timeStage1 = GetTimeSection(0, actionContinueTime, lastCurveTime, curvedDeltaTime);
         lastTime += deltaTime;
-        lastCurveTime = movePercent;
+        lastCurveTime = curvedTime;
 
         if (lastTime > actionContinueTime)
         {
