@@ -272,19 +272,19 @@ public class ChessBox : MonoBehaviour
     //生成棋子
     public void GenerateChess(out ChessEntity entity,out int id)
     {
-        GameObject c;
+        GameObject chess;
         
         if (chessPool.Count > 0)
         {
-            c = chessPool.Dequeue();
-            c.SetActive(true);
+            chess = chessPool.Dequeue();
+            chess.SetActive(true);
         }
         else
         {
-            c = GameObject.Instantiate(ChessPrefab);
+            chess = GameObject.Instantiate(ChessPrefab);
         }
 
-        entity = c.GetComponent<ChessEntity>();
+        entity = chess.GetComponent<ChessEntity>();
 
         //存储部署
         id = 0;
@@ -292,12 +292,12 @@ public class ChessBox : MonoBehaviour
         {
             if (chessEntityList[id] == null)
             {
-                chessEntityList[id] = c;
+                chessEntityList[id] = chess;
                 return;
             }
         }
         id = chessEntityList.Count;
-        chessEntityList.Add(c);
+        chessEntityList.Add(chess);
     }
 
     /// <summary>
@@ -325,7 +325,7 @@ public class ChessBox : MonoBehaviour
 
     void Start()
     {
-        (GameObject.Find("CanvasTop").transform.Find("skill1_spineAnimation") as RectTransform).gameObject.SetActive(false);
+        GameObject.Find("CanvasTop").transform.Find("skill1_spineAnimation").gameObject.SetActive(false);
 
     }
     
@@ -336,9 +336,9 @@ public class ChessBox : MonoBehaviour
     private Rect GetCameraRangeRect()
     {
         Camera cam = Camera.main;
-        Vector3 size = cam.ScreenToWorldPoint(Vector3.zero);
-        Vector3 size2 = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
-        return new Rect(size.x, size.y, size2.x - size.x, size2.y - size.y);
+        Vector3 bottomLeft = cam.ScreenToWorldPoint(Vector3.zero);
+        Vector3 topRight = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
+        return new Rect(bottomLeft.x, bottomLeft.y, topRight.x - bottomLeft.x, topRight.y - bottomLeft.y);
     }
     
     public IEnumerator InitChessbox()
@@ -388,8 +388,6 @@ public class ChessBox : MonoBehaviour
         var gameStartSfx = GameObject.Instantiate(GameStartSfxPrefab);
         gameStartSfx.AddComponent<ExplodeEffect>().InitExplode(2);
         var position = Vector3.zero;
-        position.x = 0;
-        position.y = 0;
         position.z = -80;
         gameStartSfx.transform.position = position;
 
@@ -510,11 +508,11 @@ public class ChessBox : MonoBehaviour
     void DrawLine(Vector3 beginPoint,Vector3 endPoint)
     {
         GameObject line = new GameObject();
-        LineRenderer lr = line.AddComponent<LineRenderer>();
-        lr.material = lineMaterial;
-        lr.startWidth = 1f;
-        lr.endWidth = 1f;
-        lr.SetPositions(new[]
+        LineRenderer lineRenderer = line.AddComponent<LineRenderer>();
+        lineRenderer.material = lineMaterial;
+        lineRenderer.startWidth = 1f;
+        lineRenderer.endWidth = 1f;
+        lineRenderer.SetPositions(new[]
         {
             beginPoint,
             endPoint
@@ -560,37 +558,37 @@ public class ChessBox : MonoBehaviour
     {
         isGameOver = true;
         
-        GameObject object1 = null;
+        GameObject gameOverSfx = null;
         if (isWin)
         {
-            object1 = GameObject.Instantiate(GameWinSfxPrefab);
+            gameOverSfx = GameObject.Instantiate(GameWinSfxPrefab);
         }
         else
         {
-            object1 = GameObject.Instantiate(GameLoseSfxPrefab);
+            gameOverSfx = GameObject.Instantiate(GameLoseSfxPrefab);
         }
         
-        object1.AddComponent<ExplodeEffect>().InitExplode(float.MaxValue);
+        gameOverSfx.AddComponent<ExplodeEffect>().InitExplode(float.MaxValue);
         
         
         var canvasTop = GameObject.Find("CanvasTop");
-        (canvasTop.transform.Find("skillRange") as RectTransform).gameObject.SetActive(false);
-        (canvasTop.transform.Find("upleftIcon") as RectTransform).gameObject.SetActive(false);
-        (canvasTop.transform.Find("skill1SfxParent") as RectTransform).gameObject.SetActive(false);
+        canvasTop.transform.Find("skillRange").gameObject.SetActive(false);
+        canvasTop.transform.Find("upleftIcon").gameObject.SetActive(false);
+        canvasTop.transform.Find("skill1SfxParent").gameObject.SetActive(false);
         
         yield return new WaitForSeconds(0.5f);
         
-        (canvasTop.transform.Find("losePanel") as RectTransform).gameObject.SetActive(!isWin);
-        (canvasTop.transform.Find("winPanel") as RectTransform).gameObject.SetActive(isWin);
+        canvasTop.transform.Find("losePanel").gameObject.SetActive(!isWin);
+        canvasTop.transform.Find("winPanel").gameObject.SetActive(isWin);
 
-        var textClickToContinue = canvasTop.transform.Find("textClickToContinue") as RectTransform;
+        var textClickToContinue = canvasTop.transform.Find("textClickToContinue");
         textClickToContinue.gameObject.SetActive(true);
         TextMeshProUGUI textClickToContinueTextMeshProUGUI = textClickToContinue.GetComponent<TextMeshProUGUI>();
         while (true)
         {
-            var c = textClickToContinueTextMeshProUGUI.color;
-            c.a =  0.75f + Mathf.Cos(Time.time * 3) * 0.25f;
-            textClickToContinueTextMeshProUGUI.color = c;
+            var color = textClickToContinueTextMeshProUGUI.color;
+            color.a =  0.75f + Mathf.Cos(Time.time * 3) * 0.25f;
+            textClickToContinueTextMeshProUGUI.color = color;
             yield return new WaitForEndOfFrame();
         }
     }
@@ -611,16 +609,16 @@ public class ChessBox : MonoBehaviour
 
     public bool IsInUpCampPlayerHeadIconBound(Vector3 pos)
     {
-        Vector2 worldPoint = Camera.main.WorldToScreenPoint(pos);
+        Vector2 screenPoint = Camera.main.WorldToScreenPoint(pos);
         var emptyObj = GameObject.Find("upHealthBar").transform.Find("Health_empty").gameObject;
-        return GameObject.Find("Canvas").GetComponent<CanvasRayCastTest>().IsHitUI(emptyObj, worldPoint);
+        return GameObject.Find("Canvas").GetComponent<CanvasRayCastTest>().IsHitUI(emptyObj, screenPoint);
     }
     
     public bool IsInDownCampPlayerHeadIconBound(Vector3 pos)
     {
-        Vector2 worldPoint = Camera.main.WorldToScreenPoint(pos);
+        Vector2 screenPoint = Camera.main.WorldToScreenPoint(pos);
         var emptyObj = GameObject.Find("downHealthBar").transform.Find("Health_empty").gameObject;
-        return GameObject.Find("Canvas").GetComponent<CanvasRayCastTest>().IsHitUI(emptyObj, worldPoint);
+        return GameObject.Find("Canvas").GetComponent<CanvasRayCastTest>().IsHitUI(emptyObj, screenPoint);
     }
 
     /// <summary>
@@ -697,7 +695,7 @@ public class ChessBox : MonoBehaviour
         return defaultLayerSortOrder++;
     }
 
-    private int screenShakeChessLayerSortOrder = 2147483647;
+    private int screenShakeChessLayerSortOrder = int.MaxValue;
 
     /// <summary>
     /// 生成屏幕震动棋子的sortOrder
