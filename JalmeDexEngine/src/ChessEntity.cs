@@ -95,17 +95,17 @@ public class ChessEntity : MonoBehaviour
             if (canActionDelay[(int)actionEnum])
             {
                 // 将其放置到预缓存列表，计算当前位置是否为空
-                bool flag = false;
+                bool placedInEmptySlot = false;
                 for (int i = 0; i < delayActionList.Count; i++)
                 {
                     if (delayActionList[i]==null)
                     {
                         delayActionList[i] = action;
-                        flag = true;
+                        placedInEmptySlot = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!placedInEmptySlot)
                 {
                     delayActionList.Add(action);
                 }
@@ -249,21 +249,21 @@ public class ChessEntity : MonoBehaviour
         foreach (var item in subCubeName)
         {
             var subcube = transform.Find(item).GetComponent<SpriteRenderer>();
-            var color1 = subcube.color;
-            color1.a = 1;
-            subcube.color = color1;
+            var subcubeColor = subcube.color;
+            subcubeColor.a = 1;
+            subcube.color = subcubeColor;
             var emptyCube = transform.Find(item + emptySubfix).GetComponent<SpriteRenderer>();
-            var color2 = emptyCube.color;
-            color2.a = 1;
-            emptyCube.color = color2;
+            var emptyCubeColor = emptyCube.color;
+            emptyCubeColor.a = 1;
+            emptyCube.color = emptyCubeColor;
             var brokenCube = transform.Find(item + brokenSubfix).GetComponent<SpriteRenderer>();
-            var color3 = brokenCube.color;
-            color3.a = 1;
-            brokenCube.color = color3;
+            var brokenCubeColor = brokenCube.color;
+            brokenCubeColor.a = 1;
+            brokenCube.color = brokenCubeColor;
             var brokenEmptyCube = transform.Find(item + brokenSubfix + emptySubfix).GetComponent<SpriteRenderer>();
-            var color4 = brokenEmptyCube.color;
-            color4.a = 1;
-            brokenEmptyCube.color = color4;
+            var brokenEmptyCubeColor = brokenEmptyCube.color;
+            brokenEmptyCubeColor.a = 1;
+            brokenEmptyCube.color = brokenEmptyCubeColor;
 
 
         }
@@ -271,21 +271,21 @@ public class ChessEntity : MonoBehaviour
     public void SetAlpha(float alpha)
     {
         var subcube = transform.Find(subCubeName[idx]).GetComponent<SpriteRenderer>();
-        var color1 = subcube.color;
-        color1.a = alpha;
-        subcube.color = color1;
+        var subcubeColor = subcube.color;
+        subcubeColor.a = alpha;
+        subcube.color = subcubeColor;
         var emptyCube = transform.Find(subCubeName[idx] + emptySubfix).GetComponent<SpriteRenderer>();
-        var color2 = emptyCube.color;
-        color2.a = alpha;
-        emptyCube.color = color2;
+        var emptyCubeColor = emptyCube.color;
+        emptyCubeColor.a = alpha;
+        emptyCube.color = emptyCubeColor;
         var brokenCube = transform.Find(subCubeName[idx] + brokenSubfix).GetComponent<SpriteRenderer>();
-        var color3 = brokenCube.color;
-        color3.a = alpha;
-        brokenCube.color = color3;
+        var brokenCubeColor = brokenCube.color;
+        brokenCubeColor.a = alpha;
+        brokenCube.color = brokenCubeColor;
         var brokenEmptyCube = transform.Find(subCubeName[idx] + brokenSubfix + emptySubfix).GetComponent<SpriteRenderer>();
-        var color4 = brokenEmptyCube.color;
-        color4.a = alpha;
-        brokenEmptyCube.color = color4;
+        var brokenEmptyCubeColor = brokenEmptyCube.color;
+        brokenEmptyCubeColor.a = alpha;
+        brokenEmptyCube.color = brokenEmptyCubeColor;
         
         var text = transform.Find("Text (TMP)").gameObject.GetComponent<TMPro.TextMeshPro>();
         var color = text.color;

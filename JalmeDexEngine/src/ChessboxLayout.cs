@@ -90,13 +90,12 @@ public class ChessboxLayout
         }
 
         rowResult = new List<ChessLogicBase>();
-        int rowWordCount = 0;
-        int thisRowWordsCount = 0;
+        int rowWordLength = 0;
         for (; wordIdx < words.Count; wordIdx++)
         {
             string word = words[wordIdx];
             
-            if (rowWordCount + word.Length > maxRowWordLength)
+            if (rowWordLength + word.Length > maxRowWordLength)
             {
                 return wordIdx;
             }
@@ -109,11 +108,10 @@ public class ChessboxLayout
                 rowWidth += ChessBox.instance.wordMargin;
             }
             rowWidth += GetChessWidth(word.Length, setting);
-            rowWordCount += word.Length;
-            thisRowWordsCount++;
-            ChessLogicBase cl = createChessLogic.Invoke(setting, word, campEnum);
-            cl.entity.transform.position = pos;
-            rowResult.Add(cl);
+            rowWordLength += word.Length;
+            ChessLogicBase chessLogic = createChessLogic.Invoke(setting, word, campEnum);
+            chessLogic.entity.transform.position = pos;
+            rowResult.Add(chessLogic);
         }
 
         return wordIdx;
@@ -181,15 +179,15 @@ public class ChessboxLayout
     {
         for (int i = 0; i < chessEntityRows.Length; i++)
         {
-            string str = "";
+            string rowWords = "";
             if (chessEntityRows[i] != null)
             {
                 for (int j = 0; j < chessEntityRows[i].Count; j++)
                 {
-                    str += chessEntityRows[i][j].entity.word;
-                    str += "   ";
+                    rowWords += chessEntityRows[i][j].entity.word;
+                    rowWords += "   ";
                 }
-                Debug.Log(str);
+                Debug.Log(rowWords);
             }
         }
     }

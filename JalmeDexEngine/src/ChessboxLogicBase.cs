@@ -195,9 +195,9 @@ public abstract class ChessboxLogicBase
             if (downCampIdx < ChessBox.instance.downCampSetting.Count)
             {
                 int firstIdx = downCamp.GetFirstRowIdx();
-                Vector3 firstPos = downCamp.GetTeamOffset();
+                Vector3 teamOffset = downCamp.GetTeamOffset();
                 downCamp = new TeamRowFormation();
-                downCamp.Init(CreateChessLogic, ChessLogicBase.Camp.Down, ChessBox.instance.downCampSetting[downCampIdx],firstIdx, firstPos);
+                downCamp.Init(CreateChessLogic, ChessLogicBase.Camp.Down, ChessBox.instance.downCampSetting[downCampIdx],firstIdx, teamOffset);
             }
         }
 
@@ -207,9 +207,9 @@ public abstract class ChessboxLogicBase
             if (upCampIdx < ChessBox.instance.upCampSetting.Count)
             {
                 int firstIdx = upCamp.GetFirstRowIdx();
-                Vector3 firstPos = upCamp.GetTeamOffset();
+                Vector3 teamOffset = upCamp.GetTeamOffset();
                 upCamp = new TeamRowFormation();
-                upCamp.Init(CreateChessLogic, ChessLogicBase.Camp.Up, ChessBox.instance.upCampSetting[upCampIdx], firstIdx, firstPos);
+                upCamp.Init(CreateChessLogic, ChessLogicBase.Camp.Up, ChessBox.instance.upCampSetting[upCampIdx], firstIdx, teamOffset);
             }
         }
     }

@@ -368,11 +368,11 @@ public class RushAttackChessBoxLogic : ChessboxLogicBase
         bool hasDeadline = false;
         float deadline = 0f;
 
-        ChessLogicBase firstCamp = this.downCamp.RandomChooseTargetFromFirstRow();
-        if (firstCamp != null)
+        ChessLogicBase downFrontChess = this.downCamp.RandomChooseTargetFromFirstRow();
+        if (downFrontChess != null)
         {
             hasDeadline = true;
-            deadline = firstCamp.entity.transform.position.y;
+            deadline = downFrontChess.entity.transform.position.y;
         }
         // The overrun line is a random down front-row unit's y plus half the height of each camp's
         // unit, so an up unit dies once its centre dips below the point where the two would touch;
