@@ -85,10 +85,10 @@ public class ColFormation
     // 应用随机扰动
     private void ApplyRandomOffsetToChess(ChessLogicBase chess)
     {
-        var maxR = ChessBox.instance.colRushAttackModeWordRandomMinOffset;
-        var minR = ChessBox.instance.colRushAttackModeWordRandomMaxOffset;
-        var step = (maxR - minR) / randomParts.partsCount;
-        var offset = (float)random.NextDouble() * step + step * randomParts.GetRandomParts() + minR;
+        var minR = ChessBox.instance.colRushAttackModeWordRandomMinOffset;
+        var maxR = ChessBox.instance.colRushAttackModeWordRandomMaxOffset;
+        var step = (minR - maxR) / randomParts.partsCount;
+        var offset = (float)random.NextDouble() * step + step * randomParts.GetRandomParts() + maxR;
         offset *= chess.entity.GetWidth();
         chess.entity.transform.position += -offset * rutine.GetRightDirection();
     }

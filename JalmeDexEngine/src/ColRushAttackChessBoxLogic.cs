@@ -108,14 +108,14 @@ public class TeamColsFormation
                     campRight = upSpawnRight;
                     break;
             }
-            int c = i + 1 - (colCount / 2);
-            if (c % 2 == 0)
+            int colOffset = i + 1 - (colCount / 2);
+            if (colOffset % 2 == 0)
             {
-                colList[i].Init(upCampLeft, upCampRight + (c / 2) * barrierDis, campLeft - (c / 2) * barrierDis * upCampLeft, camp, 0.0f, ChessBox.instance.colRushAttackModeColCd);
+                colList[i].Init(upCampLeft, upCampRight + (colOffset / 2) * barrierDis, campLeft - (colOffset / 2) * barrierDis * upCampLeft, camp, 0.0f, ChessBox.instance.colRushAttackModeColCd);
             }
             else
             {
-                colList[i].Init(downCampLeft, downCampRight + (c - 1) / 2 * barrierDis, campRight - (c - 1) / 2 * barrierDis * downCampLeft, camp, ChessBox.instance.colRushAttackModeColCd * 0.5f, ChessBox.instance.colRushAttackModeColCd);
+                colList[i].Init(downCampLeft, downCampRight + (colOffset - 1) / 2 * barrierDis, campRight - (colOffset - 1) / 2 * barrierDis * downCampLeft, camp, ChessBox.instance.colRushAttackModeColCd * 0.5f, ChessBox.instance.colRushAttackModeColCd);
             }
         }
     }
@@ -165,12 +165,12 @@ public class TeamColsFormation
                 continue;
             }
 
-            List<KeyValuePair<string, float>> valuePair = new List<KeyValuePair<string, float>>();
+            List<KeyValuePair<string, float>> wordCdPairs = new List<KeyValuePair<string, float>>();
             foreach (string word in colWordCd_iterKeys[i])
             {
-                valuePair.Add(new KeyValuePair<string, float>(word, colWordCd[i][word]));
+                wordCdPairs.Add(new KeyValuePair<string, float>(word, colWordCd[i][word]));
             }
-            valuePair.Sort((KeyValuePair<string, float> a, KeyValuePair<string, float> b) =>
+            wordCdPairs.Sort((KeyValuePair<string, float> a, KeyValuePair<string, float> b) =>
             {
                 if (a.Value > b.Value)
                 {
@@ -179,15 +179,15 @@ public class TeamColsFormation
                 return a.Value < b.Value ? -1 : 0;
             });
 
-            foreach (KeyValuePair<string, float> vp in valuePair)
+            foreach (KeyValuePair<string, float> wordCd in wordCdPairs)
             {
-                if (vp.Value > 0)
+                if (wordCd.Value > 0)
                 {
                     break;
                 }
 
-                colList[i].AddChess(createChessLogic(setting, vp.Key, camp, i));
-                ResetWordCd(i, vp.Key);
+                colList[i].AddChess(createChessLogic(setting, wordCd.Key, camp, i));
+                ResetWordCd(i, wordCd.Key);
                 colList[i].cd = colList[i].max_cd;
                 break;
             }

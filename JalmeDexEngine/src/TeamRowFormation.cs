@@ -376,8 +376,7 @@ public class TeamRowFormation
             int idx2;
             do
             {
-                int t2 = random.Next(length);
-                idx2 = t2;
+                idx2 = random.Next(length);
             }
             while (idx1 == idx2);
 
