@@ -34,9 +34,9 @@ public class CameraShake : MonoBehaviour
         
         for(int i = 0;i< shakeObjects.Count;i++)
         {
-            GameObject obj = shakeObjects[i];
+            GameObject shakeObject = shakeObjects[i];
             Vector3 originalPos = originalPositions[i];
-            obj.transform.position = originalPos + offset;
+            shakeObject.transform.position = originalPos + offset;
         }
     }
 

@@ -19,8 +19,7 @@ public class CanvasSpineAnimationManager : MonoBehaviour
 
     public void PlaySkill1Animation()
     {
-        string objName = "skill1_spineAnimation";
-        GameObject skillGameObject = GameObject.Find(objName);
+        GameObject skillGameObject = GameObject.Find("skill1_spineAnimation");
         SpineSkeletonGraphicController controller = skillGameObject.transform.GetComponent<SpineSkeletonGraphicController>();
         controller.PlayAnimation(skill1Animation, false);
     }
@@ -48,19 +47,19 @@ public class CanvasSpineAnimationManager : MonoBehaviour
     }
     public void BackgroundAttackSfx(ChessLogicBase.Camp camp)
     {
-        GameObject obj = Instantiate(ChessBox.instance.backgroundAttackSfxPrefab);
+        GameObject sfx = Instantiate(ChessBox.instance.backgroundAttackSfxPrefab);
         switch (camp)
         {
             case ChessLogicBase.Camp.Up:
                 {
                     GameObject upBackgroundAnimationParent = GameObject.Find("upBackgroundAnimationParent");
-                    AddSfxTo(upBackgroundAnimationParent, obj);
+                    AddSfxTo(upBackgroundAnimationParent, sfx);
                 }
                 break;
             case ChessLogicBase.Camp.Down:
                 {
                     GameObject downBackgroundAnimationParent = GameObject.Find("downBackgroundAnimationParent");
-                    AddSfxTo(downBackgroundAnimationParent, obj);
+                    AddSfxTo(downBackgroundAnimationParent, sfx);
                 }
                 break;
         }

@@ -12,14 +12,14 @@ public class GenRandomParts
     public int partsCount;
     public int GetRandomParts()
     {
-        int totalLen = random.Next(parts.Length * parts.Length);
+        int randomValue = random.Next(parts.Length * parts.Length);
         int tmp = parts[0];
         for (int i = 0; i < parts.Length; i++)
         {
             var swap = tmp;
             tmp = parts[i];
             parts[i] = swap;
-            if ((i + 1) * (i + 1) > totalLen && i * i <= totalLen)
+            if ((i + 1) * (i + 1) > randomValue && i * i <= randomValue)
             {
                 parts[0] = tmp;
                 break;

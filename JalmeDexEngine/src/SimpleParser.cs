@@ -77,7 +77,7 @@ public class SimpleParser
             return -1;
         }
         CNode node = root;
-        int w = word[idx];
+        int c = word[idx];
         string str = "";
         bool canAddNow = false;
         while (true)
@@ -85,11 +85,11 @@ public class SimpleParser
             bool find = false;
             for (int i = 0; i < node.children.Count; i++)
             {
-                if (node.children[i].c == w)
+                if (node.children[i].c == c)
                 {
                     node = node.children[i];
                     find = true;
-                    str += (char)w;
+                    str += (char)c;
                     idx++;
                     break;
                 }
@@ -102,11 +102,11 @@ public class SimpleParser
                 }
                 break;
             }
-            w = word[idx];
+            c = word[idx];
         }
         if (str == "")
         {
-            str += (char)w;
+            str += (char)c;
             idx++;
         }
         if (canAddNow)

@@ -69,7 +69,7 @@ public class Skill1 : SkillBase
     /// </summary>
     IEnumerator PlaySkillSpineAnimation()
     {
-        CanvasSpineAnimationManager anim = GameObject.Find("Canvas").transform.GetComponent<CanvasSpineAnimationManager>();
+        CanvasSpineAnimationManager animationManager = GameObject.Find("Canvas").transform.GetComponent<CanvasSpineAnimationManager>();
 
         GameObject skill1SpineAnimation = GameObject.Find("CanvasTop").transform.Find("skill1_spineAnimation").gameObject;
         skill1SpineAnimation.SetActive(true);
@@ -77,8 +77,8 @@ public class Skill1 : SkillBase
         // 暂停游戏
         ChessBox.instance.pause = true;
 
-        anim.PlaySkill1Animation();
-        yield return new WaitForSeconds(anim.GetSkill1AnimationContinueTime());
+        animationManager.PlaySkill1Animation();
+        yield return new WaitForSeconds(animationManager.GetSkill1AnimationContinueTime());
 
         skill1SpineAnimation.gameObject.SetActive(false);
 

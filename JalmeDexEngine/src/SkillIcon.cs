@@ -41,9 +41,9 @@ public class SkillIcon : MonoBehaviour
             coldDownMask.gameObject.SetActive(true);
             coldDownMask.GetComponent<Image>().fillAmount = cd / max_cd;
             
-            var str = ((int)Mathf.Ceil(cd)).ToString();
-            str = "<color=" + this.colorTag + ">" + str + "</color>";
-            coldDownTimeText.GetComponent<TextMeshProUGUI>().text = str;
+            var timeText = ((int)Mathf.Ceil(cd)).ToString();
+            timeText = "<color=" + this.colorTag + ">" + timeText + "</color>";
+            coldDownTimeText.GetComponent<TextMeshProUGUI>().text = timeText;
         }
     }
 }
