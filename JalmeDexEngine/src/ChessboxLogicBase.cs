@@ -29,12 +29,12 @@ public abstract class ChessboxLogicBase
 
     public void CombatAttack(ChessLogicBase maker, ChessLogicBase receiver)
     {
-        GameObject fireobj = GameObject.Instantiate(ChessBox.instance.CombatAttackSfxPrefab);
-        fireobj.transform.forward = ChessLogicBase.GetCampForwardDirection(maker.camp);
-        fireobj.transform.parent = maker.entity.transform;
-        var explode = fireobj.AddComponent<ExplodeEffect>();
+        GameObject attackSfx = GameObject.Instantiate(ChessBox.instance.CombatAttackSfxPrefab);
+        attackSfx.transform.forward = ChessLogicBase.GetCampForwardDirection(maker.camp);
+        attackSfx.transform.parent = maker.entity.transform;
+        var explode = attackSfx.AddComponent<ExplodeEffect>();
         explode.InitExplode();
-        fireobj.transform.position = maker.entity.transform.position - Vector3.forward * 20;
+        attackSfx.transform.position = maker.entity.transform.position - Vector3.forward * 20;
         maker.entity.DoAction(new ChessAttack(), ChessEntity.ChessActionEnum.attack);
 
 

@@ -108,18 +108,18 @@ namespace JalmeDexEngine
             this.running = true;
             try
             {
-                foreach (KeyValuePair<Delegate, EventCfg> _val in this.dict)
+                foreach (KeyValuePair<Delegate, EventCfg> kv in this.dict)
                 {
-                    Object ret = this.invoke(_val.Key, args);
+                    Object ret = this.invoke(kv.Key, args);
                     //处理监听执行一次后，移除该监听
-                    if (_val.Value.isOnce)
+                    if (kv.Value.isOnce)
                     {
                         if (null == ret)
-                            this.dels.Add(_val.Key);
+                            this.dels.Add(kv.Key);
                         else if (ret is Boolean && (Boolean)ret)
-                            this.dels.Add(_val.Key);
+                            this.dels.Add(kv.Key);
                         else if (ret is Int32 && (int)ret == 0)
-                            this.dels.Add(_val.Key);
+                            this.dels.Add(kv.Key);
                     }
                 }
             }
